@@ -10,7 +10,7 @@ namespace TrixPlayer.Classes
 	public class Layer
 	{
 		public Instrument Instrument = null;
-		public PlayPattern LayerPattern = null;
+		public PlayPattern? LayerPattern = null;
 		/// <summary>
 		/// Always sixteen patterns, all created in the constructor, so CurrentPattern is non-null
 		/// while the index is 0 to 15.
