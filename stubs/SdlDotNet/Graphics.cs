@@ -44,7 +44,7 @@ namespace SdlDotNet.Graphics
 		{
 		}
 
-		// SDL_Surface: format at 8, w at 16, h at 20.
+		// SDL_Surface on a 64-bit machine: format at 8, w at 16, h at 20.
 		public int Width { get { return Marshal.ReadInt32(Handle, 16); } }
 		public int Height { get { return Marshal.ReadInt32(Handle, 20); } }
 
