@@ -22,9 +22,14 @@ namespace TrixPlayer.Tests
 
 		MainClass main = new MainClass();
 
+		static FieldInfo Field(string name)
+		{
+			return typeof(MainClass).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+		}
+
 		T Get<T>(string name)
 		{
-			return (T)typeof(MainClass).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+			return (T)Field(name).GetValue(main);
 		}
 
 		void Call(string handler, EventArgs e)
@@ -94,7 +99,7 @@ namespace TrixPlayer.Tests
 			Assert.True(Cells[1, 15].Flashing);
 			Assert.False(Cells[1, 14].Flashing);
 
-			typeof(MainClass).GetField("flashingColumn", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(main, 15);
+			Field("flashingColumn").SetValue(main, 15);
 			Call("Tick", new TickEventArgs(0.1f));
 			Assert.True(Cells[0, 0].Flashing);
 		}
