@@ -17,7 +17,7 @@ namespace TrixPlayer.Controls{
             // White is the transparent key, and the circle below is drawn in white, so the visible
             // shape depends on this colour pairing.
             Surface.TransparentColor = Color.FromArgb(255, 255, 255);
-            this.Rectangle = new Rectangle(this.Surface.Width, this.Surface.Height, 0, 0);
+            this.Rectangle = new Rectangle(0, 0, this.Surface.Width, this.Surface.Height);
 
             // The radius is half the size minus one so the filled circle stays inside the square
             // surface.

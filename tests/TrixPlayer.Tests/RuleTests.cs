@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.IO;
 using SdlDotNet.Core;
 using TrixPlayer.Classes;
@@ -12,6 +13,7 @@ namespace TrixPlayer.Tests
 		public void FlashWaitsGoesBrightHoldsFadesAndRestsByEnabled()
 		{
 			Cell cell = new Cell(22);
+			Assert.Equal(new Rectangle(0, 0, 22, 22), cell.Rectangle);
 			cell.Enabled = true;
 			cell.Flash(0.5f, 1f, 0.5f);
 			cell.Update(new TickEventArgs(0.25f));
