@@ -177,28 +177,28 @@ namespace TrixPlayer
 			SdlDotNet.Graphics.Font font = new SdlDotNet.Graphics.Font("./Media/Fonts/FreeSans.ttf",12);
 			
 			TextSprite textSprite = new TextSprite("Instrument:", font, Color.Green);
-			textSprite.Position = new Point(Globals.Width/2-textSprite.Width ,384);
+			textSprite.Position = new Point(Globals.Width/2-textSprite.Width ,Globals.GridHeight);
 			Texts.Add(textSprite);
 			
 			textSprite = new TextSprite("Layer:", font, Color.Green);
-			textSprite.Position = new Point(Globals.Width/2 - textSprite.Width ,384+(textSprite.Height-5));
+			textSprite.Position = new Point(Globals.Width/2 - textSprite.Width ,Globals.GridHeight+(textSprite.Height-5));
 			Texts.Add(textSprite);
 			
 			textSprite = new TextSprite("Pattern:", font, Color.Green);
-			textSprite.Position = new Point(Globals.Width/2 - textSprite.Width ,384+(textSprite.Height-5)*2);
+			textSprite.Position = new Point(Globals.Width/2 - textSprite.Width ,Globals.GridHeight+(textSprite.Height-5)*2);
 			Texts.Add(textSprite);
 			
 			InstrumentText = new TextSprite("[Instrument]", font, Color.White);
-			InstrumentText.Position = new Point(245,384);
+			InstrumentText.Position = new Point(245,Globals.GridHeight);
 			Texts.Add(InstrumentText);
 			
 			
 			LayerText = new TextSprite("[Layer]", font, Color.White);
-			LayerText.Position = new Point(245, 384+(LayerText.Height-5));
+			LayerText.Position = new Point(245, Globals.GridHeight+(LayerText.Height-5));
 			Texts.Add(LayerText);
 			
 			PatternText = new TextSprite("[Pattern]", font, Color.White);
-			PatternText.Position = new Point(245, 384+(PatternText.Height-5)*2);
+			PatternText.Position = new Point(245, Globals.GridHeight+(PatternText.Height-5)*2);
 			Texts.Add(PatternText);
 		}
 
@@ -212,8 +212,8 @@ namespace TrixPlayer
 			
 			// Space clears the current pattern and the visible grid together so they stay in step.
 			if (e.Key == Key.Space){
-				for (int y=0;y<16;y++){
-					for (int x=0;x<16;x++){
+				for (int y=0;y<Globals.GridSize;y++){
+					for (int x=0;x<Globals.GridSize;x++){
 						CurrentPattern.Enabled[x,y] = false;
 						cells[x,y].Enabled = false;
 					}
@@ -309,7 +309,7 @@ namespace TrixPlayer
         }
 		
 		bool InGrid(int x, int y){
-			return x < 16 && x >= 0 && y<16 && y>=0;
+			return x < Globals.GridSize && x >= 0 && y<Globals.GridSize && y>=0;
 		}
 		
 
