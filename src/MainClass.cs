@@ -600,8 +600,8 @@ namespace TrixPlayer
 						{
 						   // 18 points around a circle of radius 3; casting to int truncates
 						   // toward zero, so several points can land on the same cell.
-						   x = columToFlash + (int)((Globals.Radius*Math.Sin((double)(2*Math.PI*(circleIndex/18f))))); 
-						   y = i + (int)((Globals.Radius*Math.Cos((double)(2*Math.PI*(circleIndex/18f))))); 
+						   x = columToFlash + (int)(Globals.Radius*Math.Sin(2*Math.PI*(circleIndex/18f))); 
+						   y = i + (int)(Globals.Radius*Math.Cos(2*Math.PI*(circleIndex/18f))); 
 						   if (InGrid(x,y))
 						   {
 								cells[x, y].Flash();
